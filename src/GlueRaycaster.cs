@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Raycaster for glue tapes.
+/// </summary>
+public class GlueRaycaster : AnyRaycaster<InflatingDoubleSidedStickyTape>
+{
+    
+}
