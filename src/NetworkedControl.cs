@@ -11,8 +11,8 @@ using UnityEngine.UI;
 public class NetworkedControl : MonoBehaviour
 {
     string roomID = "";
-    private int PORT = 41840;
-    private string HOST = "jalmetec.de";
+    public int PORT = 41840;
+    public string HOST = "jalmetec.de";
     public RawImage image;
     public Texture2D qrTexture;
     private TcpClient socketConnection;

@@ -1,9 +1,4 @@
 using UnityEngine;
-using MLAPI;
-using MLAPI.Configuration;
-using MLAPI.Connection;
-using MLAPI.Spawning;
-using MLAPI.Transports.UNET;
 
 namespace JalmeTec
 {

@@ -1,0 +1,7 @@
+/// <summary>
+/// Raycaster for parts.
+/// </summary>
+public class AtomicUnitRaycaster : AnyRaycaster<AtomicUnit>
+{
+    
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks types that use a physics body; IPhysicsProxy builds on it.
+/// </summary>
+public interface IPhysicsUser
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Raycaster for things the hand can use.
+/// </summary>
+public class InteractableRaycaster : AnyRaycaster<Interactable>
+{
+    
+}

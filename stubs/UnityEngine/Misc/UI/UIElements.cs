@@ -1,0 +1,132 @@
+// Stand-in for Unity's UI Toolkit (UnityEngine.UIElements): a UIDocument builds its element tree from a UXML file (Label and plain elements only; no styles, layout or drawing).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+
+namespace UnityEngine.UIElements
+{
+    public class PanelSettings : ScriptableObject
+    {
+        public RenderTexture targetTexture { get; set; }
+    }
+
+    public class VisualElement
+    {
+        readonly List<VisualElement> children = new List<VisualElement>();
+
+        public string name { get; set; }
+
+        public void Add(VisualElement child) => children.Add(child);
+        public IEnumerable<VisualElement> Children() => children;
+
+        // Depth first, this element included, as Unity's query does.
+        public T Q<T>(string name = null) where T : VisualElement
+        {
+            if (this is T match && (name == null || name == this.name))
+            {
+                return match;
+            }
+            return children.Select(c => c.Q<T>(name)).FirstOrDefault(found => found != null);
+        }
+    }
+
+    public class Label : VisualElement
+    {
+        public string text { get; set; } = "";
+    }
+
+    public class UIDocument : MonoBehaviour
+    {
+        // The stand-in's own field: the UXML file, e.g. "src/EmbeddedUI.uxml" or "EmbeddedUI.uxml".
+        public string uxml;
+
+        public PanelSettings panelSettings { get; set; }
+        public VisualElement rootVisualElement { get; private set; }
+
+        // As in Unity, the tree is made anew each time the document is enabled.
+        void OnEnable() => rootVisualElement = Build(uxml);
+
+        static VisualElement Build(string file)
+        {
+            var root = new VisualElement();
+            if (string.IsNullOrEmpty(file))
+            {
+                return root;
+            }
+            var path = Find(file);
+            if (path == null)
+            {
+                Debug.LogError("UIDocument: UXML file not found: " + file);
+                return root;
+            }
+            var top = XDocument.Load(path).Root;
+            foreach (var element in top.Name.LocalName == "UXML" ? top.Elements() : new[] { top })
+            {
+                root.Add(Convert(element));
+            }
+            return root;
+        }
+
+        static VisualElement Convert(XElement element)
+        {
+            var result = element.Name.LocalName == "Label" ? new Label { text = (string)element.Attribute("text") ?? "" } : new VisualElement();
+            result.name = (string)element.Attribute("name");
+            foreach (var child in element.Elements())
+            {
+                result.Add(Convert(child));
+            }
+            return result;
+        }
+
+        // Walks up from the current and the program's folders; in each folder looks at the path and one level below.
+        static string Find(string file)
+        {
+            if (Path.IsPathRooted(file))
+            {
+                return File.Exists(file) ? file : null;
+            }
+            foreach (var start in new[] { Environment.CurrentDirectory, AppDomain.CurrentDomain.BaseDirectory })
+            {
+                for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+                {
+                    try
+                    {
+                        var found = new[] { dir.FullName }.Concat(Directory.EnumerateDirectories(dir.FullName))
+                            .Select(d => Path.Combine(d, file)).FirstOrDefault(File.Exists);
+                        if (found != null)
+                        {
+                            return found;
+                        }
+                    }
+                    catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+                    {
+                    }
+                }
+            }
+            return null;
+        }
+
+        internal override string Show()
+        {
+            var labels = new List<string>();
+            void Collect(VisualElement e)
+            {
+                if (e is Label label)
+                {
+                    labels.Add("\"" + label.text + "\"");
+                }
+                foreach (var child in e.Children())
+                {
+                    Collect(child);
+                }
+            }
+            if (rootVisualElement != null)
+            {
+                Collect(rootVisualElement);
+            }
+            return labels.Count == 0 ? "no labels" : "label " + string.Join(", ", labels);
+        }
+    }
+}
