@@ -150,9 +150,9 @@ public class FirstPersonController : MonoBehaviour
 
             if (!isFixedToSomething)
             {
-                rb.AddForce((targetPoint - transform.position) * 10 - 2 * (rb.velocity - targetPointVelocity), ForceMode.VelocityChange);
-                // Cancels one step of gravity to hold the body up while climbing.
-                rb.AddForce(-Physics.gravity, ForceMode.VelocityChange);
+                rb.AddForce((targetPoint - transform.position) * 10 - 2 * (rb.velocity - targetPointVelocity), ForceMode.Acceleration);
+                // Cancels gravity to hold the body up while climbing.
+                rb.AddForce(-Physics.gravity, ForceMode.Acceleration);
             }
 
             if(currentGrabAngle > maxGrabAngle)
@@ -240,14 +240,14 @@ public class FirstPersonController : MonoBehaviour
 
             if(!isFixedToSomething)
             {
-                rb.AddForce(horizontalDrag * legSpring, ForceMode.VelocityChange);
+                rb.AddForce(horizontalDrag * legSpring, ForceMode.Acceleration);
             }
         }
 
         // Guards against NaN, which can come from FromToRotation on degenerate normals.
         if(!float.IsNaN(force.sqrMagnitude) && !isFixedToSomething)
         {
-            rb.AddForce(force * strength, ForceMode.VelocityChange);
+            rb.AddForce(force * strength, ForceMode.Acceleration);
         }
 
         if (groundRigidbody != null && !isFixedToSomething)
@@ -273,7 +273,7 @@ public class FirstPersonController : MonoBehaviour
 
         if (!isFixedToSomething)
         {
-            rb.AddForce(fixedForce, ForceMode.VelocityChange);
+            rb.AddForce(fixedForce, ForceMode.Acceleration);
         }
 
         if (groundRigidbody != null && !isFixedToSomething)
@@ -321,7 +321,7 @@ public class FirstPersonController : MonoBehaviour
         if(!isFixedToSomething)
         {
             // Scales by immersion so there is no swim force out of water.
-            rb.AddForce(moveVector * controlPoint.immersion * 3, ForceMode.VelocityChange);
+            rb.AddForce(moveVector * controlPoint.immersion * 3, ForceMode.Acceleration);
         }
     }
 

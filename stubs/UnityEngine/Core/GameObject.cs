@@ -90,7 +90,6 @@ namespace UnityEngine
         {
             var component = (Component)Activator.CreateInstance(type);
             component.gameObjectField = this;
-            component.name = name;
             Engine.FillSerializedDefaults(component);
             components.Add(component);
             return component;

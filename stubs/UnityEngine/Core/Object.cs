@@ -12,7 +12,24 @@ namespace UnityEngine
     public class Object
     {
         internal bool destroyed;
-        public string name { get; set; } = "";
+        string nameField = "";
+
+        /// A component's name is its GameObject's.
+        public string name
+        {
+            get => this is Component c && c.gameObjectField != null ? c.gameObjectField.name : nameField;
+            set
+            {
+                if (this is Component c && c.gameObjectField != null)
+                {
+                    c.gameObjectField.name = value;
+                }
+                else
+                {
+                    nameField = value;
+                }
+            }
+        }
 
         public int GetInstanceID() => base.GetHashCode();
         public override int GetHashCode() => base.GetHashCode();

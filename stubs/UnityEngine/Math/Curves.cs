@@ -6,12 +6,9 @@ namespace UnityEngine
 {
     public enum WrapMode
     {
-        Once = 1,
         Loop = 2,
         PingPong = 4,
-        Default = 0,
         ClampForever = 8,
-        Clamp = 1,
     }
 
     public struct Keyframe
@@ -45,27 +42,7 @@ namespace UnityEngine
 
         public AnimationCurve(params Keyframe[] keys)
         {
-            this.keys = keys;
-        }
-
-        public Keyframe[] keys
-        {
-            get { return (Keyframe[])m_Keys.Clone(); }
-            set { m_Keys = (value ?? new Keyframe[0]).OrderBy(k => k.time).ToArray(); }
-        }
-
-        public int length => m_Keys.Length;
-
-        public Keyframe this[int index] => m_Keys[index];
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-
-        public int AddKey(Keyframe key)
-        {
-            if (m_Keys.Any(k => k.time == key.time))
-                return -1;
-            keys = m_Keys.Concat(new[] { key }).ToArray();
-            return Array.FindIndex(m_Keys, k => k.time == key.time);
+            m_Keys = (keys ?? new Keyframe[0]).OrderBy(k => k.time).ToArray();
         }
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
@@ -82,9 +59,6 @@ namespace UnityEngine
                 return new AnimationCurve(new Keyframe(timeStart, valueStart));
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
         }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) =>
-            new AnimationCurve(new Keyframe(timeStart, value), new Keyframe(timeEnd, value));
 
         public float Evaluate(float time)
         {
@@ -159,22 +133,10 @@ namespace UnityEngine
         GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
         GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
 
-        public GradientColorKey[] colorKeys
-        {
-            get { return (GradientColorKey[])m_ColorKeys.Clone(); }
-            set { m_ColorKeys = value.OrderBy(k => k.time).ToArray(); }
-        }
-
-        public GradientAlphaKey[] alphaKeys
-        {
-            get { return (GradientAlphaKey[])m_AlphaKeys.Clone(); }
-            set { m_AlphaKeys = value.OrderBy(k => k.time).ToArray(); }
-        }
-
         public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
         {
-            this.colorKeys = colorKeys;
-            this.alphaKeys = alphaKeys;
+            m_ColorKeys = colorKeys.OrderBy(k => k.time).ToArray();
+            m_AlphaKeys = alphaKeys.OrderBy(k => k.time).ToArray();
         }
 
         public Color Evaluate(float time)

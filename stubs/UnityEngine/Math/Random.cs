@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Random: a deterministic xorshift generator with a fixed start seed; leaves out state save/restore and colour helpers.
+// Stand-in for UnityEngine.Random: a deterministic xorshift generator with a fixed start seed; leaves out seeding, state save/restore and the other shapes.
 using System;
 
 namespace UnityEngine
@@ -6,13 +6,6 @@ namespace UnityEngine
     public static class Random
     {
         static uint s_State = 0x9E3779B9u;
-
-        public static void InitState(int seed)
-        {
-            s_State = (uint)seed * 0x9E3779B9u + 0x6D2B79F5u;
-            if (s_State == 0)
-                s_State = 1;
-        }
 
         static uint Next()
         {
@@ -36,29 +29,6 @@ namespace UnityEngine
             long span = (long)maxExclusive - minInclusive;
             long offset = (long)(Next() % (ulong)Math.Abs(span));
             return (int)(span > 0 ? minInclusive + offset : minInclusive - offset);
-        }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                float z = Range(-1f, 1f);
-                float angle = Range(0f, 2f * Mathf.PI);
-                float r = Mathf.Sqrt(Math.Max(0f, 1f - z * z));
-                return new Vector3(r * Mathf.Cos(angle), r * Mathf.Sin(angle), z);
-            }
-        }
-
-        public static Vector3 insideUnitSphere => onUnitSphere * Mathf.Pow(value, 1f / 3f);
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float angle = Range(0f, 2f * Mathf.PI);
-                float r = Mathf.Sqrt(value);
-                return new Vector2(r * Mathf.Cos(angle), r * Mathf.Sin(angle));
-            }
         }
 
         // Uniformly distributed rotation (Shoemake's method).

@@ -9,9 +9,7 @@ namespace UnityEngine
         {
         }
 
-        public int samples { get; private set; }
-        public int frequency { get; private set; }
-        public float length => (float)samples / frequency;
+        public float length { get; private set; }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
@@ -19,7 +17,7 @@ namespace UnityEngine
             {
                 throw new ArgumentException("Length of created clip, channels and frequency must be larger than 0.");
             }
-            return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
+            return new AudioClip { name = name, length = (float)lengthSamples / frequency };
         }
     }
 
@@ -31,7 +29,6 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-        public float volume { get; set; } = 1f;
         public bool isPlaying => Time.unscaledTime < playingUntil;
 
         public void Play()

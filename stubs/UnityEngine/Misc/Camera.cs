@@ -1,7 +1,6 @@
 // Stand-in for Unity's Camera and Screen: a perspective projection from the camera's transform (looks along +z), no drawing.
 using System;
 using System.Globalization;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -15,12 +14,7 @@ namespace UnityEngine
     {
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
-        public float aspect => (float)pixelWidth / pixelHeight;
-
-        public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.isActiveAndEnabled);
+        public float aspect => (float)Screen.width / Screen.height;
 
         // Half the view's height at one unit of depth.
         float HalfHeight => (float)Math.Tan(fieldOfView * Math.PI / 360.0);
@@ -39,9 +33,7 @@ namespace UnityEngine
             return transform.position + transform.rotation * local;
         }
 
-        public Vector3 ScreenToViewportPoint(Vector3 position) => new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z);
-        public Vector3 ViewportToScreenPoint(Vector3 position) => new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z);
-        public Vector3 WorldToScreenPoint(Vector3 position) => ViewportToScreenPoint(WorldToViewportPoint(position));
+        public Vector3 ScreenToViewportPoint(Vector3 position) => new Vector3(position.x / Screen.width, position.y / Screen.height, position.z);
 
         // Rays start on the near clip plane, as Unity's do.
         public Ray ViewportPointToRay(Vector3 position)

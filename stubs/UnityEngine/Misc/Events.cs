@@ -13,7 +13,6 @@ namespace UnityEngine.Events
         readonly List<Delegate> listeners = new List<Delegate>();
 
         protected void AddCall(Delegate call) => listeners.Add(call);
-        protected void RemoveCall(Delegate call) => listeners.RemoveAll(l => Equals(l, call));
         public void RemoveAllListeners() => listeners.Clear();
 
         // Listeners run in the order added; one that throws is logged and the rest still run.
@@ -36,21 +35,18 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => AddCall(call);
-        public void RemoveListener(UnityAction call) => RemoveCall(call);
         public void Invoke() => InvokeAll<UnityAction>(l => l());
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
         public void Invoke(T0 arg0) => InvokeAll<UnityAction<T0>>(l => l(arg0));
     }
 
     public class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => RemoveCall(call);
         public void Invoke(T0 arg0, T1 arg1) => InvokeAll<UnityAction<T0, T1>>(l => l(arg0, arg1));
     }
 }

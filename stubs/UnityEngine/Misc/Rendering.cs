@@ -9,19 +9,12 @@ namespace UnityEngine
     public enum FilterMode
     {
         Point,
-        Bilinear,
-        Trilinear
+        Bilinear
     }
 
     public enum RenderTextureFormat
     {
-        ARGB32 = 0,
-        Default = 7,
         ARGB64 = 10
-    }
-
-    public class Mesh : Object
-    {
     }
 
     public class Material : Object
@@ -48,9 +41,7 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
 
         public void SetTexture(string name, Texture value) => textures[name] = value;
-        public Texture GetTexture(string name) => textures.TryGetValue(name, out var t) ? t : null;
         public void SetVector(string name, Vector4 value) => vectors[name] = value;
-        public Vector4 GetVector(string name) => vectors.TryGetValue(name, out var v) ? v : Vector4.zero;
 
         internal string Describe()
         {
@@ -63,7 +54,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
         public Material sharedMaterial { get; set; }
 
         // As in Unity, the first get copies a shared material into an instance this renderer owns.
@@ -87,7 +77,7 @@ namespace UnityEngine
             }
         }
 
-        internal override string Show() => (enabled ? "" : "disabled, ") + (sharedMaterial == null ? "no material" : sharedMaterial.Describe());
+        internal override string Show() => sharedMaterial == null ? "no material" : sharedMaterial.Describe();
     }
 
     public class MeshRenderer : Renderer
@@ -96,8 +86,6 @@ namespace UnityEngine
 
     public class MeshFilter : Component
     {
-        public Mesh sharedMesh { get; set; }
-        public Mesh mesh { get => sharedMesh; set => sharedMesh = value; }
     }
 
     public class LineRenderer : Renderer
@@ -106,11 +94,7 @@ namespace UnityEngine
 
         public float widthMultiplier { get; set; } = 1f;
 
-        public int positionCount
-        {
-            get => positions.Length;
-            set => Array.Resize(ref positions, Math.Max(0, value));
-        }
+        public int positionCount => positions.Length;
 
         public void SetPosition(int index, Vector3 position)
         {
@@ -121,8 +105,6 @@ namespace UnityEngine
             }
             positions[index] = position;
         }
-
-        public Vector3 GetPosition(int index) => positions[index];
 
         internal override string Show() =>
             "width " + widthMultiplier.ToString("0.###", CultureInfo.InvariantCulture) + ", " + positions.Length + " points " + string.Join(" ", positions);
@@ -159,11 +141,6 @@ namespace UnityEngine
 
         public Color32[] GetPixels32() => (Color32[])pixels.Clone();
 
-        // Rows run bottom to top as in Unity; coordinates outside repeat (the default wrap mode).
-        public Color GetPixel(int x, int y) => pixels[Repeat(y, height) * width + Repeat(x, width)];
-
-        static int Repeat(int i, int n) => ((i % n) + n) % n;
-
         public void Apply()
         {
         }
@@ -171,13 +148,10 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        public RenderTextureFormat format { get; }
-
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
             this.width = width;
             this.height = height;
-            this.format = format;
         }
     }
 }

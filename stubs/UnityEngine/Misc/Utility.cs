@@ -27,10 +27,6 @@ namespace UnityEngine
         public static void DrawLine(Vector3 from, Vector3 to)
         {
         }
-
-        public static void DrawRay(Vector3 from, Vector3 direction)
-        {
-        }
     }
 
     public static class JsonUtility

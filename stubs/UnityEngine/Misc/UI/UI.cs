@@ -39,32 +39,13 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        float min, max = 1f, current;
+        float current;
 
-        public float minValue
-        {
-            get => min;
-            set
-            {
-                min = value;
-                this.value = current;
-            }
-        }
-
-        public float maxValue
-        {
-            get => max;
-            set
-            {
-                max = value;
-                this.value = current;
-            }
-        }
-
+        // Unity's default range, 0 to 1.
         public float value
         {
             get => current;
-            set => current = Mathf.Clamp(value, min, max);
+            set => current = Mathf.Clamp01(value);
         }
 
         internal override string Show() => "value " + value.ToString("0.###", CultureInfo.InvariantCulture);

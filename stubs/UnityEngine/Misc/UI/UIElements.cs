@@ -19,17 +19,11 @@ namespace UnityEngine.UIElements
         public string name { get; set; }
 
         public void Add(VisualElement child) => children.Add(child);
-        public IEnumerable<VisualElement> Children() => children;
 
         // Depth first, this element included, as Unity's query does.
-        public T Q<T>(string name = null) where T : VisualElement
-        {
-            if (this is T match && (name == null || name == this.name))
-            {
-                return match;
-            }
-            return children.Select(c => c.Q<T>(name)).FirstOrDefault(found => found != null);
-        }
+        public T Q<T>(string name = null) where T : VisualElement => Tree().OfType<T>().FirstOrDefault(e => name == null || name == e.name);
+
+        internal IEnumerable<VisualElement> Tree() => new[] { this }.Concat(children.SelectMany(c => c.Tree()));
     }
 
     public class Label : VisualElement
@@ -110,23 +104,8 @@ namespace UnityEngine.UIElements
 
         internal override string Show()
         {
-            var labels = new List<string>();
-            void Collect(VisualElement e)
-            {
-                if (e is Label label)
-                {
-                    labels.Add("\"" + label.text + "\"");
-                }
-                foreach (var child in e.Children())
-                {
-                    Collect(child);
-                }
-            }
-            if (rootVisualElement != null)
-            {
-                Collect(rootVisualElement);
-            }
-            return labels.Count == 0 ? "no labels" : "label " + string.Join(", ", labels);
+            var labels = rootVisualElement?.Tree().OfType<Label>().Select(l => "\"" + l.text + "\"").ToList();
+            return labels == null || labels.Count == 0 ? "no labels" : "label " + string.Join(", ", labels);
         }
     }
 }
