@@ -29,6 +29,10 @@ public class Connector : MonoBehaviour
     {
         allConnectors.Add(this);
     }
+    private void OnDestroy()
+    {
+        allConnectors.Remove(this);
+    }
     void Start()
     {
         physicsProxy = GetComponent<IPhysicsProxy>();

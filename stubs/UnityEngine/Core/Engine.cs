@@ -33,9 +33,17 @@ namespace StandIn
 
         public static void RegisterScene(string name, Action build) => scenes[name] = build;
 
+        /// The host's start: input released, then the scene loaded.
+        public static void LoadScene(string name)
+        {
+            Input.held.Clear();
+            Input.axes.Clear();
+            Load(name);
+        }
+
         /// Unloads every object, runs the scene's builder, then wakes what it built, as Unity does
         /// when a scene has loaded.
-        public static void LoadScene(string name)
+        static void Load(string name)
         {
             foreach (var go in objects.ToList())
             {
@@ -359,7 +367,7 @@ namespace StandIn
             {
                 var scene = requestedScene;
                 requestedScene = null;
-                LoadScene(scene);
+                Load(scene);
             }
         }
 
