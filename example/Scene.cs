@@ -42,7 +42,7 @@ public static class Scene
         Box(go, new Vector3(0.2f, 0.6f, 0.2f));
         return Add<HandSlider>(go, s =>
         {
-            s.handle = Make("Handle", go.transform).transform;
+            s.handle = Make(name + " Handle", go.transform).transform;
             s.localLowerPoint = new Vector3(0, -0.25f, 0);
             s.localUpperPoint = new Vector3(0, 0.25f, 0);
             s.inputAxis = axis;
@@ -132,7 +132,7 @@ public static class Scene
         Add<ArticulationBody>(ground, b => b.immovable = true);
         Add<ArticulationProxy>(ground);
         Add<OceanRenderer>(Make("Ocean", null, new Vector3(0, -0.3f, 0)));
-        var ledge = Make("Ledge", null, new Vector3(-3, 0.6f, -3));
+        var ledge = Make("Ledge", null, new Vector3(-1.5f, 0.6f, -3));
         Box(ledge, new Vector3(2, 1.2f, 2));
         Add<PersistentTransform>(ledge, p => p.persistenceIdentifier = "ledge");
         var partA = Part("Part A", new Vector3(0, 1.7f, 0));
@@ -230,7 +230,7 @@ public static class Scene
             p.handhelds.Add(glueGunObject);
             p.handhelds.Add(pointer);
         });
-        Add<SimpleFluidMechanics>(player);
+        Add<SimpleFluidMechanics>(player, s => s.drag = 6);
 
         units.onEnter.AddListener(glueGun.OnAtomicUnitEnter);
         units.onExit.AddListener(glueGun.OnAtomicUnitExit);
@@ -320,7 +320,8 @@ public static class Scene
         var joystick = Make("Joystick Test");
         joystick.SetActive(false);
         Add<JoystickTest>(joystick, j => j.axes = new[] { "Left", "Right" });
-        Add<IntersectionPositionDebug>(Make("Intersection Debug", null, new Vector3(1, 2, 3)), d => d.material = new Material("Intersection"));
+        var intersection = Make("Intersection Debug", null, new Vector3(1, 2, 3));
+        Add<IntersectionPositionDebug>(intersection, d => d.material = Add<MeshRenderer>(intersection, r => r.sharedMaterial = new Material("Intersection")).sharedMaterial);
         Add<QRCode>(Make("QR Code"));
         Add<JalmeTecNetworkManager>(Make("Network Manager"));
     }

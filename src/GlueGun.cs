@@ -41,10 +41,10 @@ public class GlueGun : MonoBehaviour
             RemovePointedGlue();
         }
 
-        // A glue under the cursor is handled before a part under the cursor.
+        // A glue joining two parts under the cursor is handled before a part under the cursor.
         if (UnityEngine.Input.GetButtonDown("Fire1"))
         {
-            if (pointedGlue != null)
+            if (pointedGlue != null && pointedGlue.otherTarget != null)
             {
                 Debug.Log("Pointed glue takes precedense");
                 OnGlueClick(pointedGlue);

@@ -140,6 +140,7 @@ public class GlueJoiner : MonoBehaviour
             yield return null;
             t += Time.unscaledDeltaTime;
         }
+        tf.SetPose(targetPose);
     }
 
     public void OnDrawGizmos()

@@ -91,8 +91,8 @@ public class HandSlider : Interactable
         {
             targetValue = 0;
             StopAllCoroutines();
-            // Keeps moving the handle for twice the smoothing time after release, so it follows
-            // the axis while no drag events arrive.
+            // Eases the axis, and with it the handle, to targetValue over twice the smoothing time
+            // after release, while no drag events arrive.
             StartCoroutine(LetGoCooldown(smoothTime * 2));
         }
     }
@@ -102,9 +102,10 @@ public class HandSlider : Interactable
         float startTime = Time.time;
         while (Time.time < startTime + t)
         {
-            UpdateHandleTransform();
+            inputAxis.SetValue(Mathf.SmoothDamp(inputAxis.value, targetValue, ref valueSpeed, smoothTime, sliderMaxSpeed));
             yield return null;
         }
+        inputAxis.SetValue(targetValue);
     }
 
     private void OnDrawGizmosSelected()

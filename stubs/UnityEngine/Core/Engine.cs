@@ -107,6 +107,14 @@ namespace StandIn
             objects.Where(go => Live(go) && go.name == name).OrderBy(go => go.activeInHierarchy ? 0 : 1)
                 .FirstOrDefault(go => includeInactive || go.activeInHierarchy);
 
+        static IEnumerable<Type> Bases(Type type)
+        {
+            for (; type != null; type = type.BaseType)
+            {
+                yield return type;
+            }
+        }
+
         static IEnumerable<MonoBehaviour> Behaviours(GameObject go) => go.components.OfType<MonoBehaviour>();
 
         static IEnumerable<GameObject> Subtree(GameObject go) =>
@@ -470,7 +478,8 @@ namespace StandIn
                     }
                     break;
                 case "menu":
-                    var item = go.components.SelectMany(c => c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    // Private items of base classes (Persistable's) too, as Unity's menu lists them.
+                    var item = go.components.SelectMany(c => Bases(c.GetType()).SelectMany(t => t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         .Where(m => m.GetCustomAttributes<ContextMenu>().Any(a => a.menuItem == parts[1].Trim())).Select(m => (c, m))).FirstOrDefault();
                     if (item.m == null)
                     {
@@ -484,13 +493,25 @@ namespace StandIn
                     var path = assignment[0].Trim().Split('.');
                     var component = go.components.FirstOrDefault(c => c.GetType().Name == path[0]);
                     var field = component?.GetType().GetField(path[1], BindingFlags.Instance | BindingFlags.Public);
-                    if (field == null)
+                    // A writable property too (Transform.localPosition: the inspector moves an object).
+                    var property = field == null ? component?.GetType().GetProperty(path[1], BindingFlags.Instance | BindingFlags.Public) : null;
+                    if (field == null && property?.CanWrite != true)
                     {
                         Debug.Log($"set: {go.name} has no field {assignment[0].Trim()}");
                         return;
                     }
+                    var type = field?.FieldType ?? property.PropertyType;
                     var text = assignment[1].Trim();
-                    field.SetValue(component, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, text) : Convert.ChangeType(text, field.FieldType, inv));
+                    var xyz = type == typeof(Vector3) ? text.Split(',').Select(v => float.Parse(v, inv)).ToArray() : null;
+                    var value = xyz != null ? new Vector3(xyz[0], xyz[1], xyz[2]) : type.IsEnum ? Enum.Parse(type, text) : Convert.ChangeType(text, type, inv);
+                    if (field != null)
+                    {
+                        field.SetValue(component, value);
+                    }
+                    else
+                    {
+                        property.SetValue(component, value);
+                    }
                     break;
             }
         }

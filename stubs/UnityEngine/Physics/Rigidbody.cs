@@ -109,6 +109,15 @@ namespace UnityEngine
                 state.Clear();
                 return;
             }
+            var joint = GetComponent<Joint>();
+            if (joint != null && joint.connectedArticulationBody != null)
+            {
+                // A joint holds the body to the articulation body it connects to.
+                state.Clear();
+                velocity = joint.connectedArticulationBody.GetPointVelocity(transform.position);
+                transform.position += velocity * dt;
+                return;
+            }
             state.Step(transform, mass, inertiaTensor, inertiaTensorRotation, centerOfMass, useGravity, dt);
         }
 
