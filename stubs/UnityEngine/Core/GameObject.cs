@@ -6,7 +6,7 @@ using StandIn;
 
 namespace UnityEngine
 {
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+    public enum PrimitiveType { Sphere, Cube }
 
     public sealed class GameObject : Object
     {
@@ -15,13 +15,8 @@ namespace UnityEngine
         internal bool pending;
         internal bool asset;
         public int layer;
-        public string tag = "Untagged";
         public Transform transform { get; }
         public GameObject gameObject => this;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name)
         {
@@ -30,14 +25,6 @@ namespace UnityEngine
             transform.gameObjectField = this;
             components.Add(transform);
             Engine.Register(this);
-        }
-
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (var type in components)
-            {
-                AddComponent(type);
-            }
         }
 
         public bool activeSelf => activeSelfField;
@@ -98,7 +85,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) => components.FirstOrDefault(c => c && type.IsInstanceOfType(c));
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault(c => (c as Object));
         public T[] GetComponents<T>() => components.OfType<T>().Where(c => (c as Object)).ToArray();
-        public bool TryGetComponent<T>(out T component) => (component = GetComponent<T>()) != null;
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 
@@ -135,17 +121,6 @@ namespace UnityEngine
             return default;
         }
 
-        public T[] GetComponentsInParent<T>()
-        {
-            var result = new List<T>();
-            for (var t = transform; t != null; t = t.parent)
-            {
-                result.AddRange(t.gameObject.GetComponents<T>());
-            }
-            return result.ToArray();
-        }
-
-        public static GameObject Find(string name) => Engine.FindGameObject(name, false);
 
     }
 }

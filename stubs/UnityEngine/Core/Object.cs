@@ -31,7 +31,6 @@ namespace UnityEngine
             }
         }
 
-        public int GetInstanceID() => base.GetHashCode();
         public override int GetHashCode() => base.GetHashCode();
         public override bool Equals(object other) => other is Object o ? this == o : other == null && !this;
         public override string ToString() => $"{name} ({GetType().FullName})";
@@ -50,12 +49,9 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent);
-        public static Object Instantiate(Object original) => Cloner.Clone(original, null);
+        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original);
 
-        public static void Destroy(Object obj) => Destroy(obj, 0f);
-        public static void Destroy(Object obj, float t)
+        public static void Destroy(Object obj)
         {
             if (obj)
             {
@@ -69,10 +65,6 @@ namespace UnityEngine
             {
                 Engine.DestroyNow(obj);
             }
-        }
-
-        public static void DontDestroyOnLoad(Object target)
-        {
         }
 
         public static T FindObjectOfType<T>(bool includeInactive = false) where T : Object =>
@@ -91,7 +83,7 @@ namespace UnityEngine
     /// references into the copied hierarchy pointed at the copies.
     internal static class Cloner
     {
-        internal static Object Clone(Object original, Transform parent)
+        internal static Object Clone(Object original)
         {
             if (original is ScriptableObject so)
             {
@@ -102,13 +94,10 @@ namespace UnityEngine
             }
             GameObject root = original is Component c ? c.gameObject : (GameObject)original;
             var map = new Dictionary<Object, Object>();
-            var cloneRoot = CopyHierarchy(root, map, parent == null ? null : parent);
+            var cloneRoot = CopyHierarchy(root, map, null);
             cloneRoot.name = root.name + "(Clone)";
-            if (parent == null)
-            {
-                cloneRoot.transform.localPosition = root.transform.position;
-                cloneRoot.transform.localRotation = root.transform.rotation;
-            }
+            cloneRoot.transform.localPosition = root.transform.position;
+            cloneRoot.transform.localRotation = root.transform.rotation;
             foreach (var pair in map.ToList())
             {
                 if (pair.Key is Component from && !(from is Transform))
@@ -126,7 +115,7 @@ namespace UnityEngine
 
         static GameObject CopyHierarchy(GameObject source, Dictionary<Object, Object> map, Transform parent)
         {
-            var go = new GameObject(source.name) { layer = source.layer, tag = source.tag };
+            var go = new GameObject(source.name) { layer = source.layer };
             go.activeSelfField = source.activeSelfField;
             go.pending = true;
             map[source] = go;

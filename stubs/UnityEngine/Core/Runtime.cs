@@ -16,7 +16,6 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float time => inFixedStep ? fixedTimeField : timeField;
-        public static float fixedTime => fixedTimeField;
         public static float unscaledTime => unscaledTimeField;
         public static float deltaTime => inFixedStep ? fixedDeltaTime : frameDelta * timeScale;
         public static float unscaledDeltaTime => frameDelta;
@@ -24,11 +23,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Backspace, Tab, Return, Escape, Space, Delete,
-        Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow, DownArrow, RightArrow, LeftArrow, LeftShift, RightShift, LeftControl, RightControl,
-        Mouse0, Mouse1, Mouse2
+        Escape, Space, Alpha1, Alpha2, Alpha3, Alpha4, L, O, P
     }
 
     public static class Input
@@ -41,7 +36,6 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) => held.Contains(key.ToString());
         public static bool GetKeyDown(KeyCode key) => down.Contains(key.ToString());
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key.ToString());
         public static bool GetButton(string buttonName) => held.Contains(buttonName);
         public static bool GetButtonDown(string buttonName) => down.Contains(buttonName);
         public static bool GetButtonUp(string buttonName) => up.Contains(buttonName);
@@ -62,7 +56,6 @@ namespace UnityEngine
     public static class Cursor
     {
         public static CursorLockMode lockState { get; set; } = CursorLockMode.None;
-        public static bool visible { get; set; } = true;
     }
 
     public static class Application
