@@ -77,7 +77,7 @@ public static class Scene
     static Connector Connector(string name, Vector3 position, float aim, InputAxis winch, ConnectorBeam beam, PanelSettings panel)
     {
         // The screen is made first so that its label is set up before the connector's Start uses it.
-        var screen = Make("Screen");
+        var screen = Make(name + " Screen");
         var document = Add<UIDocument>(screen, d => d.uxml = "EmbeddedUI.uxml");
         var renderer = Add<MeshRenderer>(screen, r => r.sharedMaterial = new Material("Screen"));
         var ui = Add<EmbeddedUI>(screen, e =>
@@ -88,9 +88,9 @@ public static class Scene
         });
         var go = Make(name, null, position);
         screen.transform.SetParent(go.transform, false);
-        Add<Rigidbody>(go, r => r.useGravity = false);
+        Add<Rigidbody>(go, r => { r.useGravity = false; r.mass = 10; });
         Add<RigidbodyProxy>(go);
-        var orb = Make("Orb", go.transform, new Vector3(0, 0.5f, 0));
+        var orb = Make(name + " Orb", go.transform, new Vector3(0, 0.5f, 0));
         orb.transform.localRotation = Quaternion.Euler(0, 0, aim);
         Add<SphereCollider>(orb, s => s.radius = 0.25f);
         return Add<Connector>(go, c =>
@@ -121,7 +121,7 @@ public static class Scene
         Add<ConsumerDevice>(Make("Heater", grid.transform), c => c.maxInput = 6);
         Add<BatteryDevice>(Make("Battery", grid.transform), b =>
         {
-            b.charge = 50;
+            b.charge = 80;
             b.chargeCurve = AnimationCurve.Linear(0, 1, 1, 0.2f);
             b.dischargeCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.2f, 1), new Keyframe(1, 1));
         });
