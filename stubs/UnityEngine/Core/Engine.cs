@@ -493,25 +493,15 @@ namespace StandIn
                     var path = assignment[0].Trim().Split('.');
                     var component = go.components.FirstOrDefault(c => c.GetType().Name == path[0]);
                     var field = component?.GetType().GetField(path[1], BindingFlags.Instance | BindingFlags.Public);
-                    // A writable property too (Transform.localPosition: the inspector moves an object).
-                    var property = field == null ? component?.GetType().GetProperty(path[1], BindingFlags.Instance | BindingFlags.Public) : null;
-                    if (field == null && property?.CanWrite != true)
+                    if (field == null)
                     {
                         Debug.Log($"set: {go.name} has no field {assignment[0].Trim()}");
                         return;
                     }
-                    var type = field?.FieldType ?? property.PropertyType;
+                    var type = field.FieldType;
                     var text = assignment[1].Trim();
                     var xyz = type == typeof(Vector3) ? text.Split(',').Select(v => float.Parse(v, inv)).ToArray() : null;
-                    var value = xyz != null ? new Vector3(xyz[0], xyz[1], xyz[2]) : type.IsEnum ? Enum.Parse(type, text) : Convert.ChangeType(text, type, inv);
-                    if (field != null)
-                    {
-                        field.SetValue(component, value);
-                    }
-                    else
-                    {
-                        property.SetValue(component, value);
-                    }
+                    field.SetValue(component, xyz != null ? new Vector3(xyz[0], xyz[1], xyz[2]) : type.IsEnum ? Enum.Parse(type, text) : Convert.ChangeType(text, type, inv));
                     break;
             }
         }
