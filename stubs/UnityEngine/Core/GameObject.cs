@@ -29,7 +29,6 @@ namespace UnityEngine
 
         public bool activeSelf => activeSelfField;
         public bool activeInHierarchy => activeSelfField && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        internal bool isAsset => transform.root.gameObject.asset;
 
         public void SetActive(bool value)
         {

@@ -16,13 +16,6 @@ namespace UnityEngine
 
     public struct ArticulationDrive
     {
-        public float lowerLimit;
-        public float upperLimit;
-        public float stiffness;
-        public float damping;
-        public float forceLimit;
-        public float target;
-        public float targetVelocity;
     }
 
     public struct ArticulationReducedSpace
