@@ -78,7 +78,7 @@ public static class Scene
     {
         // The screen is made first so that its label is set up before the connector's Start uses it.
         var screen = Make(name + " Screen");
-        var document = Add<UIDocument>(screen, d => d.uxml = "EmbeddedUI.uxml");
+        var document = Add<UIDocument>(screen, d => d.uxml = "src/EmbeddedUI.uxml");
         var renderer = Add<MeshRenderer>(screen, r => r.sharedMaterial = new Material("Screen"));
         var ui = Add<EmbeddedUI>(screen, e =>
         {

@@ -86,6 +86,20 @@ namespace StandIn
 
         internal static void Register(GameObject go) => objects.Add(go);
 
+        /// A project file (a setting or an asset) found by walking up from the current folder, then
+        /// from the program's.
+        internal static string FindFile(string relativePath) =>
+            new[] { Environment.CurrentDirectory, AppDomain.CurrentDomain.BaseDirectory }.SelectMany(Ancestors)
+                .Select(dir => Path.Combine(dir, relativePath)).FirstOrDefault(File.Exists);
+
+        static IEnumerable<string> Ancestors(string start)
+        {
+            for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+            {
+                yield return dir.FullName;
+            }
+        }
+
         static bool Live(GameObject go)
         {
             for (var t = go.transform; t != null; t = t.parent)

@@ -13,10 +13,6 @@ namespace UnityEngine
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            if (lengthSamples <= 0 || channels <= 0 || frequency <= 0)
-            {
-                throw new ArgumentException("Length of created clip, channels and frequency must be larger than 0.");
-            }
             return new AudioClip { name = name, length = (float)lengthSamples / frequency };
         }
     }
@@ -41,11 +37,6 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip clip)
         {
-            if (clip == null)
-            {
-                Debug.LogError("PlayOneShot was called with a null AudioClip.");
-                return;
-            }
             Played(clip, Math.Max(playingUntil, Time.unscaledTime + clip.length));
         }
 

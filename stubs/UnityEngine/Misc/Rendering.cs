@@ -1,5 +1,4 @@
 // Stand-in for Unity's renderers, meshes, materials and textures: they only hold values (no drawing, no GPU upload).
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -96,15 +95,7 @@ namespace UnityEngine
 
         public int positionCount => positions.Length;
 
-        public void SetPosition(int index, Vector3 position)
-        {
-            if (index < 0 || index >= positions.Length)
-            {
-                Debug.LogError("LineRenderer.SetPosition index out of bounds!");
-                return;
-            }
-            positions[index] = position;
-        }
+        public void SetPosition(int index, Vector3 position) => positions[index] = position;
 
         internal override string Show() =>
             "width " + widthMultiplier.ToString("0.###", CultureInfo.InvariantCulture) + ", " + positions.Length + " points " + string.Join(" ", positions);
@@ -130,14 +121,7 @@ namespace UnityEngine
             pixels = new Color32[width * height];
         }
 
-        public void SetPixels32(Color32[] colors)
-        {
-            if (colors == null || colors.Length != pixels.Length)
-            {
-                throw new ArgumentException("SetPixels32 called with invalid number of pixels in the array");
-            }
-            pixels = (Color32[])colors.Clone();
-        }
+        public void SetPixels32(Color32[] colors) => pixels = (Color32[])colors.Clone();
 
         public Color32[] GetPixels32() => (Color32[])pixels.Clone();
 

@@ -41,11 +41,6 @@ namespace UnityEngine
                 Check(i);
                 return i == 0 ? a : i == 1 ? b : c;
             }
-            set
-            {
-                Check(i);
-                if (i == 0) a = value; else if (i == 1) b = value; else c = value;
-            }
         }
 
         void Check(int i)

@@ -113,20 +113,10 @@ namespace UnityEngine
 
         static string[] Load()
         {
-            foreach (var start in new[] { Environment.CurrentDirectory, AppDomain.CurrentDomain.BaseDirectory })
-            {
-                for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
-                {
-                    string path = Path.Combine(dir.FullName, "ProjectSettings", "TagManager.asset");
-                    if (File.Exists(path))
-                    {
-                        return File.ReadAllLines(path).SkipWhile(l => l.Trim() != "layers:").Skip(1)
-                            .TakeWhile(l => l.TrimStart().StartsWith("-"))
-                            .Select(l => l.TrimStart().Substring(1).Trim().Trim('"', '\'')).ToArray();
-                    }
-                }
-            }
-            return new string[0];
+            string path = StandIn.Engine.FindFile(Path.Combine("ProjectSettings", "TagManager.asset"));
+            return path == null ? new string[0] : File.ReadAllLines(path).SkipWhile(l => l.Trim() != "layers:").Skip(1)
+                .TakeWhile(l => l.TrimStart().StartsWith("-"))
+                .Select(l => l.TrimStart().Substring(1).Trim().Trim('"', '\'')).ToArray();
         }
     }
 }

@@ -1,7 +1,5 @@
 // Stand-in for Unity's UI Toolkit (UnityEngine.UIElements): a UIDocument builds its element tree from a UXML file (Label and plain elements only; no styles, layout or drawing).
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 
@@ -33,7 +31,7 @@ namespace UnityEngine.UIElements
 
     public class UIDocument : MonoBehaviour
     {
-        // The stand-in's own field: the UXML file, e.g. "src/EmbeddedUI.uxml" or "EmbeddedUI.uxml".
+        // The stand-in's own field: the UXML file, found as StandIn.Engine.FindFile finds it, e.g. "src/EmbeddedUI.uxml".
         public string uxml;
 
         public PanelSettings panelSettings { get; set; }
@@ -49,7 +47,7 @@ namespace UnityEngine.UIElements
             {
                 return root;
             }
-            var path = Find(file);
+            var path = StandIn.Engine.FindFile(file);
             if (path == null)
             {
                 Debug.LogError("UIDocument: UXML file not found: " + file);
@@ -72,34 +70,6 @@ namespace UnityEngine.UIElements
                 result.Add(Convert(child));
             }
             return result;
-        }
-
-        // Walks up from the current and the program's folders; in each folder looks at the path and one level below.
-        static string Find(string file)
-        {
-            if (Path.IsPathRooted(file))
-            {
-                return File.Exists(file) ? file : null;
-            }
-            foreach (var start in new[] { Environment.CurrentDirectory, AppDomain.CurrentDomain.BaseDirectory })
-            {
-                for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
-                {
-                    try
-                    {
-                        var found = new[] { dir.FullName }.Concat(Directory.EnumerateDirectories(dir.FullName))
-                            .Select(d => Path.Combine(d, file)).FirstOrDefault(File.Exists);
-                        if (found != null)
-                        {
-                            return found;
-                        }
-                    }
-                    catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
-                    {
-                    }
-                }
-            }
-            return null;
         }
 
         internal override string Show()
