@@ -7,8 +7,9 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// While it lives, pushes the faksimile out along the glue's normal each frame until its colliders'
-/// bounds no longer overlap those of the glued part's assembly. Runs in frames, not physics steps,
-/// since game time is paused while joining.
+/// bounds no longer overlap those of the glued part's assembly. Each frame starts from where the join
+/// put the copy: its own earlier push is taken back first, unless the join has moved the copy since.
+/// Runs in frames, not physics steps, since game time is paused while joining.
 /// </summary>
 public class CollisionResolver : IDisposable
 {
@@ -31,14 +32,23 @@ public class CollisionResolver : IDisposable
 
     private IEnumerator Resolve()
     {
+        Vector3 pushed = Vector3.zero;
+        Vector3 left = faksimile.transform.position;
         while (true)
         {
+            if (faksimile.transform.position == left)
+            {
+                faksimile.transform.position -= pushed;
+            }
+            pushed = Vector3.zero;
             List<Collider> others = glue.parentUnit.rootUnit.GetComponentsInChildren<Collider>()
                 .Where(c => c.gameObject.layer == 0).ToList();
             for (int i = 0; i < maxStepsPerFrame && Overlaps(others); i++)
             {
                 faksimile.transform.position += glue.normal * step;
+                pushed += glue.normal * step;
             }
+            left = faksimile.transform.position;
             yield return null;
         }
     }

@@ -45,6 +45,12 @@ public class GlueTests : SceneTest, IDisposable
         // Turned to face B's tape, resting against B's face, not in it.
         Assert.Equal(180, fake.eulerAngles.y, 1);
         Assert.InRange(fake.position.z, -0.55f, -0.5f);
+        // A quarter turn and back: the push out of B taken while turned is taken back.
+        Run("Fire1 Mouse_X=10", "wait 3", "-Fire1 Mouse_X=0", "wait 3", "Fire1 Mouse_X=-10", "wait 3", "-Fire1 Mouse_X=0", "wait 10");
+        Assert.Equal(180, fake.eulerAngles.y, 1);
+        Assert.InRange(fake.position.z, -0.55f, -0.5f);
+        Assert.Equal(1, Get<GlueQualityPanel>("Glue Panel").currentQuality, 2);
+        Assert.True(Get<UnityEngine.UI.Button>("Confirm").interactable);
         Pose pose = fake.GetPose();
 
         Run("click Confirm", "wait 25");

@@ -1,4 +1,5 @@
-// Stand-in for Unity's Joint and HingeJoint: they only hold their values; nothing is constrained.
+// Stand-in for Unity's Joint and HingeJoint: they hold their values; Rigidbody's step holds a body
+// with a joint to the articulation body it connects to.
 namespace UnityEngine
 {
     public class Joint : Component
