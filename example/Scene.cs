@@ -76,8 +76,8 @@ public static class Scene
 
     static Connector Connector(string name, Vector3 position, float aim, InputAxis winch, ConnectorBeam beam, PanelSettings panel)
     {
-        // The screen is made first so that its label is set up before the connector's Start uses it.
-        var screen = Make(name + " Screen");
+        var go = Make(name, null, position);
+        var screen = Make(name + " Screen", go.transform);
         var document = Add<UIDocument>(screen, d => d.uxml = "src/EmbeddedUI.uxml");
         var renderer = Add<MeshRenderer>(screen, r => r.sharedMaterial = new Material("Screen"));
         var ui = Add<EmbeddedUI>(screen, e =>
@@ -86,8 +86,6 @@ public static class Scene
             e.myDocument = document;
             e.screen = renderer;
         });
-        var go = Make(name, null, position);
-        screen.transform.SetParent(go.transform, false);
         Add<Rigidbody>(go, r => { r.useGravity = false; r.mass = 10; });
         Add<RigidbodyProxy>(go);
         var orb = Make(name + " Orb", go.transform, new Vector3(0, 0.5f, 0));

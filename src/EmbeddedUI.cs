@@ -13,7 +13,7 @@ public class EmbeddedUI : MonoBehaviour
     public Material ourMaterial;
     public string materialTargetProperty = "_EmissionMap";
     private Label myLabel;
-    void Start()
+    void Awake()
     {
         // Each screen gets its own render texture and panel settings copy, so labels on different
         // screens do not share output.
@@ -27,8 +27,8 @@ public class EmbeddedUI : MonoBehaviour
         ourMaterial = new Material(screen.material);
         screen.material = ourMaterial;
         screen.material.SetTexture(materialTargetProperty, renderTexture);
-        // Uses the first Label in the document; SetText before Start would find myLabel still
-        // null.
+        // Uses the first Label in the document. Set up in Awake, which runs before any Start, so a
+        // connector's Start can already call SetText.
         myLabel = myDocument.rootVisualElement.Q<Label>();
     }
     public void SetText(string text)
