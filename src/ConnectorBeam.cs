@@ -112,8 +112,15 @@ public class ConnectorBeam : MonoBehaviour
     }
     private void OnDestroy()
     {
-        // Frees both connectors so either can pair again.
-        from.target = null;
-        to.target = null;
+        // Frees both connectors so either can pair again; one that has already paired anew keeps its
+        // new target.
+        if (from.target == to)
+        {
+            from.target = null;
+        }
+        if (to.target == from)
+        {
+            to.target = null;
+        }
     }
 }

@@ -89,6 +89,20 @@ public class ControlTests : SceneTest
         Run("wait 1");
         Assert.Single(Beams);
         Assert.Same(B, A.target);
+
+        // A pairs anew with a third connector while its old beam still fades: the old beam's end
+        // leaves the new pairing alone.
+        var c = Object.Instantiate(B);
+        c.target = null;
+        c.pairingIdx = 1;
+        Run("wait 1");
+        A.ChangePairingId(1);
+        Assert.Same(c, A.target);
+        Run("wait 12");
+        Assert.Single(Beams);
+        Assert.Same(c, A.target);
+        Assert.Same(A, c.target);
+        Assert.Null(B.target);
     }
 
     [Fact]
