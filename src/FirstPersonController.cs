@@ -140,7 +140,7 @@ public class FirstPersonController : MonoBehaviour
             var currentLocalOffset = currentRotation * grabLocalLever;
             // Tangential velocity of the rotating lever, so the spring below tracks the moving
             // target without lag.
-            targetPointVelocity = grabTargetTransform.TransformVector(Vector3.Cross(grabLocalLever, grabLocalAxis * mantleSpeedRad));
+            targetPointVelocity = grabTargetTransform.TransformVector(Vector3.Cross(grabLocalAxis * mantleSpeedRad, currentLocalOffset));
             targetPoint = grabTargetTransform.TransformPoint(grabLocalPosition + currentLocalOffset);
 
             if (grabTarget != null)

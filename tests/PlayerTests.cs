@@ -37,7 +37,10 @@ public class PlayerTests : SceneTest
         var controller = Get<FirstPersonController>("Player");
         Assert.True(controller.mantling);
         Assert.True(Get<ShakyHand>("Shaky Hand").hideHandheld);
-        Run("wait 40");
+        // A third of the way round the climb the body keeps up with the lever's end, half a metre up.
+        Run("wait 5");
+        Assert.InRange(Get<Transform>("Player").position.y, 1.35f, 1.75f);
+        Run("wait 35");
         Assert.False(controller.mantling);
         Assert.InRange(Get<Transform>("Player").position.y, 2.05f, 2.15f);
     }
