@@ -164,7 +164,8 @@ public class Glue : Persistable
     public void Merge(Glue other)
     {
         otherUnit = other.parentUnit;
-        foreach (Transform child in other.transform)
+        // A copy of the child list, since moving a child while enumerating would skip the next one.
+        foreach (Transform child in other.transform.Cast<Transform>().ToList())
         {
             child.SetParent(transform, true);
         }

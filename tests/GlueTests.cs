@@ -52,6 +52,7 @@ public class GlueTests : SceneTest, IDisposable
         Assert.Equal(1, Get<GlueQualityPanel>("Glue Panel").currentQuality, 2);
         Assert.True(Get<UnityEngine.UI.Button>("Confirm").interactable);
         Pose pose = fake.GetPose();
+        int foam = new[] { A, B }.Sum(u => u.GetComponentInChildren<InflatingDoubleSidedStickyTape>().transform.childCount);
 
         Run("click Confirm", "wait 25");
         Assert.Equal(B.transform, A.transform.parent);
@@ -59,6 +60,8 @@ public class GlueTests : SceneTest, IDisposable
         var tape = Assert.Single(Tapes);
         Assert.Equal(B, tape.target);
         Assert.Equal(A, tape.otherTarget);
+        // The merged tape holds the foam of both.
+        Assert.Equal(foam, tape.transform.childCount);
         Assert.Null(Engine.FindGameObject("Glue Faksimile", true));
         Assert.Equal(0, A.gameObject.layer);
         Assert.Equal(GameMode.FirstPerson, GameManager.Instance.mode);

@@ -25,7 +25,15 @@ namespace UnityEngine
         public Transform root => parentField == null ? this : parentField.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
+        // As Unity's, by index over the live child list: a child moved away while enumerating makes
+        // the next one be skipped.
+        public IEnumerator GetEnumerator()
+        {
+            for (int i = 0; i < children.Count; i++)
+            {
+                yield return children[i];
+            }
+        }
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
