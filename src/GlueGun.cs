@@ -80,7 +80,7 @@ public class GlueGun : MonoBehaviour
         if (currentStickyTape == null)
         {
             // Both tapes may not go on the same assembly; a warning is shown instead.
-            if (firstStickyTape != null && firstStickyTape.target.rootUnit == unit)
+            if (firstStickyTape != null && firstStickyTape.target.rootUnit == unit.rootUnit)
             {
                 Object.FindObjectOfType<GlueGunScreen>(true)?.ShowWarning();
             }

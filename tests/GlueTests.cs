@@ -96,6 +96,17 @@ public class GlueTests : SceneTest, IDisposable
     }
 
     [Fact]
+    public void ASecondTapeOnAGluedPartOfTheSameAssemblyWarnsToo()
+    {
+        Glue();
+        Run("Mouse_X=1", "wait 4", "Mouse_X=0", "wait 2", "Fire1", "-Fire1", "Mouse_X=1", "wait 1", "Mouse_X=0", "wait 10", "Fire1", "-Fire1", "wait 10");
+        Assert.Equal(A, Get<GlueGun>("Glue Gun").firstStickyTape.target);
+        Run("Fire1");
+        Assert.True(Engine.FindGameObject("Warning", true).activeSelf);
+        Assert.Null(Get<GlueGun>("Glue Gun").currentStickyTape);
+    }
+
+    [Fact]
     public void OverlapIsOneForCoincidentTapesAndFallsWithDistance()
     {
         InflatingDoubleSidedStickyTape Tape(float y)
