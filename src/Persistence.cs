@@ -168,10 +168,11 @@ public class Persistence : MonoBehaviour
             UpdateObjectsDictionary();
 
             // Runtime-generated objects are destroyed at once so the map rebuilt below no longer
-            // holds them when their saved copies are spawned.
+            // holds them when their saved copies are spawned. One already gone with an earlier
+            // entry's object (a child of it, or on the same object) is skipped.
             foreach (var pair in objects)
             {
-                if (!pair.Value.runtimeGenerated)
+                if (pair.Value == null || !pair.Value.runtimeGenerated)
                 {
                     continue;
                 }
