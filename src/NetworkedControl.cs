@@ -132,8 +132,9 @@ public class NetworkedControl : MonoBehaviour
                 Byte[] bytes = new Byte[1024];
                 SendMessage();
                 // After a connection, the stream is read until the server closes it; Read returns
-                // 0 at that point.
-                while (true)
+                // 0 at that point, disposing the stream closes the socket, and the next try
+                // connects again.
+                while (socketConnection.Connected)
                 {
                     Debug.Log("Trying to get stream for reading");
                     // Get a stream object for reading

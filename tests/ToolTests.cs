@@ -91,10 +91,16 @@ public class ToolTests : SceneTest
             Assert.Contains("SetAxis Left : 0.5", log.ToString());
             server.StandardInput.WriteLine("not json");
             RunUntil("Bad message received");
+            // The end of its input stops the server; the remote tries to connect again.
+            server.StandardInput.Close();
+            RunUntil("connection try 1");
         }
         finally
         {
-            server.Kill();
+            if (!server.HasExited)
+            {
+                server.Kill();
+            }
             server.WaitForExit(5000);
         }
     }
