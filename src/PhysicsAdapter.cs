@@ -169,19 +169,20 @@ public class ArticulationProxy : MonoBehaviour, IPhysicsProxy
     public void AddTorque(Vector3 torque, ForceMode forceMode = ForceMode.Force)
     {
         Vector3 scalar;
+        Quaternion principal = rb.transform.rotation * rb.inertiaTensorRotation;
         
-        // Acceleration is scaled per axis by the rotated inertia tensor; other modes apply as a
-        // plain torque.
+        // Acceleration is scaled per axis by the inertia tensor in its principal axes; other modes
+        // apply as a plain torque.
         if(forceMode == ForceMode.Acceleration)
         {
-            scalar = rb.inertiaTensorRotation * rb.inertiaTensor;
+            scalar = rb.inertiaTensor;
         }
         else
         {
             scalar = Vector3.one;
         }
 
-        rb.AddTorque(Vector3.Scale(torque,scalar));
+        rb.AddTorque(principal * Vector3.Scale(Quaternion.Inverse(principal) * torque,scalar));
     }
 
     public Vector3 GetPointVelocity(Vector3 worldPoint)
