@@ -31,6 +31,13 @@ public class EmbeddedUI : MonoBehaviour
         // connector's Start can already call SetText.
         myLabel = myDocument.rootVisualElement.Q<Label>();
     }
+    private void OnDestroy()
+    {
+        // The copies made in Awake belong to this screen alone.
+        Destroy(renderTexture);
+        Destroy(ourMaterial);
+        Destroy(mySettings);
+    }
     public void SetText(string text)
     {
         myLabel.text = text;

@@ -86,6 +86,8 @@ public class Glue : Persistable
             tf.localPosition = Vector3.Lerp(localFrom, targetLocalPosition, a);
             yield return null;
         }
+        tf.localScale = targetScale;
+        tf.localPosition = targetLocalPosition;
     }
 
     /// <summary>
