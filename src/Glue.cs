@@ -145,14 +145,14 @@ public class Glue : Persistable
         foreach (var p in worldPoints)
         {
             //pick a closest point
-            float closestPignt = other.worldPoints
+            float closestDistance = other.worldPoints
                 .Select(otherP =>
                 {                    
                     return (p - otherP).magnitude;
                 })
                 .OrderBy(x => x)
                 .First();
-            result += Mathf.Clamp01(1 + (minDistance-closestPignt)/minDistance);
+            result += Mathf.Clamp01(1 + (minDistance-closestDistance)/minDistance);
         }
         // The sum is divided by this glue's point count, so the result stays in 0..1 whatever the
         // other glue's count is.
