@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public struct ArticulationJointInformation
 {
-    public UnityEngine.ArticulationJointType jointType;
+    public ArticulationJointType jointType;
     public Vector3 anchorPosition;
 
     public Quaternion anchorRotation;

@@ -173,7 +173,7 @@ public class FirstPersonController : MonoBehaviour
 
             grounded = true;
             groundRigidbody = hit.collider.gameObject.GetComponentInParent<IPhysicsProxy>();
-            groundTransform = hit.collider.gameObject.transform;
+            groundTransform = hit.collider.transform;
 
             groundVelocity = groundRigidbody?.GetPointVelocity(hit.point) ?? Vector3.zero;
             groundRotation = groundRigidbody?.angularVelocity ?? Vector3.zero;

@@ -29,7 +29,7 @@ public class Glider : MonoBehaviour
         float left = Mathf.InverseLerp(-1f, 1f, -Input.GetAxis(leftAxis));
         float right = Mathf.InverseLerp(-1f, 1f, -Input.GetAxis(rightAxis));
 
-        leftCP.transform.localRotation = Quaternion.Euler(Vector3.Lerp(normalEulerLeft, brakeEulerLeft, left));
-        rightCP.transform.localRotation = Quaternion.Euler(Vector3.Lerp(normalEulerRight, brakeEulerRight, right));
+        leftCP.localRotation = Quaternion.Euler(Vector3.Lerp(normalEulerLeft, brakeEulerLeft, left));
+        rightCP.localRotation = Quaternion.Euler(Vector3.Lerp(normalEulerRight, brakeEulerRight, right));
     }
 }

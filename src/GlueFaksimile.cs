@@ -35,7 +35,7 @@ public class GlueFaksimile : IDisposable
         // glue.
         transform.rotation = Quaternion.LookRotation(-glue.normal, -glue.direction);
         alignedTransform.position = glue.position;
-        alignedTransform.rotation = glue.transform.parent.transform.rotation;
+        alignedTransform.rotation = glue.transform.parent.rotation;
         alignedTransform.SetParent(transform, true);
         original = glue.transform.parent.gameObject;
         GameObject clone = glue.transform.parent.gameObject.CloneIncludeComponents(allowedComponents, "Faksimile");

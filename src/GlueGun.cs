@@ -31,7 +31,7 @@ public class GlueGun : MonoBehaviour
         if (joiner.active)
             return;
 
-        if (UnityEngine.Input.GetButtonDown("Fire2"))
+        if (Input.GetButtonDown("Fire2"))
         {
             if (currentStickyTape != null)
             {
@@ -42,7 +42,7 @@ public class GlueGun : MonoBehaviour
         }
 
         // A glue joining two parts under the cursor is handled before a part under the cursor.
-        if (UnityEngine.Input.GetButtonDown("Fire1"))
+        if (Input.GetButtonDown("Fire1"))
         {
             if (pointedGlue != null && pointedGlue.otherTarget != null)
             {

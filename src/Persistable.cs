@@ -40,8 +40,8 @@ public abstract class Persistable : MonoBehaviour
     /// </summary>
     public static T InstantiatePersistable<T>(T original) where T : Persistable
     {
-        T p = (T)Instantiate((T)original);
-        p.persistenceIdentifier = Persistable.GetNewIdentifier();
+        T p = Instantiate(original);
+        p.persistenceIdentifier = GetNewIdentifier();
         p.runtimeGenerated = true;
         return p;
     }
