@@ -28,8 +28,7 @@ public static class ArticulationPersistenceExtensions
         ab.anchorRotation = reader.ReadQuaternion();
         ab.parentAnchorPosition = reader.ReadVector3();
         ab.parentAnchorRotation = reader.ReadQuaternion();
-        string jointTypeString = reader.ReadString();
-        ab.jointType = (ArticulationJointType)Enum.Parse(typeof(ArticulationJointType), jointTypeString);
+        ab.jointType = (ArticulationJointType)Enum.Parse(typeof(ArticulationJointType), reader.ReadString());
         ab.jointPosition = reader.ReadArticulationReducedSpace();
         ab.jointVelocity = reader.ReadArticulationReducedSpace();
         Vector3 position = reader.ReadVector3();

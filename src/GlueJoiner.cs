@@ -55,7 +55,6 @@ public class GlueJoiner : MonoBehaviour
         using (new CollisionResolver(faksimile, glueA))
         {
             debugFaksimile = faksimile;
-            var fakTf = faksimile.transform;
             Pose correctPose = new Pose()
             {
                 position = glueA.position,
@@ -70,7 +69,7 @@ public class GlueJoiner : MonoBehaviour
             glueCameraHelper.ActivateManipulator(faksimile.alignedTransform);
             glueCameraHelper.rotateManipulator.OnRotate.AddListener((axis, angle) =>
             {
-                fakTf.Rotate(axis, angle, Space.World);
+                faksimile.transform.Rotate(axis, angle, Space.World);
             });
             glueCameraHelper.rotateManipulator.snapTarget = glueA.target.transform;
             
@@ -78,8 +77,7 @@ public class GlueJoiner : MonoBehaviour
             while (!abort)
             {                
                 // The live overlap feeds the panel, which enables Confirm above its threshold.
-                float overlap = glueA.Overlap(faksimile.fakeGlue);
-                gluePanel.currentQuality = overlap;
+                gluePanel.currentQuality = glueA.Overlap(faksimile.fakeGlue);
                 yield return null;
             }
 

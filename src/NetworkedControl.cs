@@ -168,8 +168,7 @@ public class NetworkedControl : MonoBehaviour
         if (message.StartsWith("roomId"))
         {
             // Removes the "roomId:" prefix, leaving the room id that goes into the QR link.
-            string actualMessage = message.Replace("roomId:", "");
-            roomID = actualMessage;
+            roomID = message.Replace("roomId:", "");
             renewQR = true;
         }
         else if (message.StartsWith("data:"))
@@ -183,8 +182,7 @@ public class NetworkedControl : MonoBehaviour
             try
             {
                 // A JSON object with Left and Right fields is expected.
-                Data d = JsonUtility.FromJson<Data>(split[split.Length - 1]);
-                currentData = d;
+                currentData = JsonUtility.FromJson<Data>(split[split.Length - 1]);
                 dataDirty = true;
             }
             catch

@@ -85,7 +85,6 @@ public class Persistence : MonoBehaviour
 
             foreach (var pair in objects)
             {
-                var key = pair.Key;
                 var component = pair.Value;
 
                 if (component.runtimeGenerated)
@@ -161,8 +160,7 @@ public class Persistence : MonoBehaviour
             // BeforeRead runs on the objects present before any are destroyed or respawned.
             foreach (var pair in objects)
             {
-                var persistable = pair.Value;
-                persistable.BeforeRead();
+                pair.Value.BeforeRead();
             }
 
             UpdateObjectsDictionary();
@@ -257,8 +255,7 @@ public class Persistence : MonoBehaviour
 
             foreach (var pair in objects)
             {
-                var persistable = pair.Value;
-                persistable.AfterRead();
+                pair.Value.AfterRead();
             }
         }
     }
