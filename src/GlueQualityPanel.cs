@@ -17,15 +17,15 @@ public class GlueQualityPanel : MonoBehaviour
     public UnityEvent OnGluePressed;
     public UnityEvent OnCancelPressed;
 
-    float q_v;//for smoothdamp
-    float q;
+    float smoothedQualityVelocity;//for smoothdamp
+    float smoothedQuality;
     Slider slider;
 
     private void Start()
     {
         currentQuality = 0;
-        q_v = 0;
-        q = 0;
+        smoothedQualityVelocity = 0;
+        smoothedQuality = 0;
         slider = GetComponentInChildren<Slider>(true);
     }
 
@@ -34,10 +34,10 @@ public class GlueQualityPanel : MonoBehaviour
         try
         {            
             // Unscaled time is used, so the bar still smooths while the game is paused.
-            q = Mathf.SmoothDamp(q, currentQuality, ref q_v, 0.7f, float.PositiveInfinity, Time.unscaledDeltaTime);
-            fillImage.color = colorGradient.Evaluate(q);
-            slider.value = Mathf.Clamp01(q);
-            confirmButton.interactable = q > qualityThreshold;
+            smoothedQuality = Mathf.SmoothDamp(smoothedQuality, currentQuality, ref smoothedQualityVelocity, 0.7f, float.PositiveInfinity, Time.unscaledDeltaTime);
+            fillImage.color = colorGradient.Evaluate(smoothedQuality);
+            slider.value = Mathf.Clamp01(smoothedQuality);
+            confirmButton.interactable = smoothedQuality > qualityThreshold;
         } catch
         {
             Debug.Log("something happened");
