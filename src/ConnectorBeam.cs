@@ -74,7 +74,7 @@ public class ConnectorBeam : MonoBehaviour
         // Damping uses only the relative velocity along the beam, so sideways motion is not
         // damped.
         Vector3 velocity = Vector3.Project(to.AnchorVelocity - from.AnchorVelocity, diff.normalized);
-        Vector3 springForce = stretch * spring * (from.Anchor - to.Anchor).normalized - velocity * damper;
+        Vector3 springForce = stretch * spring * diff.normalized - velocity * damper;
 
         // Forces are equal and opposite, so the two bodies are pulled toward each other.
         from.physicsBody.AddForceAtPosition(-springForce, from.Anchor, ForceMode.Force);

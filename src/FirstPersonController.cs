@@ -352,8 +352,6 @@ public class FirstPersonController : MonoBehaviour
 
     private void OnDrawGizmos()
     {
-        var pos = transform.position - 0.3F * Vector3.right;
-
         Gizmos.DrawWireSphere(transform.position, 0.1F);
         Gizmos.DrawLine(transform.position, footPosition);
 
